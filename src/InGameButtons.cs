@@ -30,7 +30,7 @@ public class InGameButtons : MonoBehaviour
 
 	void Start()
     {
-        if (ControllerType.Instance.controllerType == ControllerTypes.none)
+        if (ControllerType.Instance.controllerType == Instance.ControllerType.NoTouch)
             touch = false;
         else
             touch = true;

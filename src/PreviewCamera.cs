@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Camera))]
+public class PreviewCamera : MonoBehaviour {
+}

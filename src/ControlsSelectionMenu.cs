@@ -73,8 +73,8 @@ public class ControlsSelectionMenu : MonoBehaviour
             button.transform.localScale = itemButton.transform.localScale;
             Vector3 position = button.transform.localPosition;
             // Centres the row on the template's x. With 3 schemes and an offset of 300 the
-            // positions are -300, 0 and 300.
-            position.x = i * itemButtonOffset - (amount - 1) * itemButtonOffset * .5f;
+            // offsets from it are -300, 0 and 300.
+            position.x += i * itemButtonOffset - (amount - 1) * itemButtonOffset * .5f;
             button.transform.localPosition = position;
             // A button's list index matches its control scheme index, and OnItemButton relies on
             // this.
@@ -84,6 +84,7 @@ public class ControlsSelectionMenu : MonoBehaviour
         // effect at the end of the frame, so the SetActive call below still works on it.
         Destroy(itemButton.gameObject);
         // PreferredControlScheme must be a valid index into itemButtons, or this throws.
+        selection = iO.InputManager.Instance.PreferredControlScheme;
         FocusButton(iO.InputManager.Instance.PreferredControlScheme);
 		NGUITools.SetActive(itemButton.gameObject, false);
     }
@@ -145,4 +146,8 @@ public class ControlsSelectionMenu : MonoBehaviour
         else
             Selection = itemButtons.Count - 1;
     }
+
+    void OnNext() { Forward(); }
+    void OnPrevious() { Reverse(); }
+    void OnCancel() { OnBack(gameObject); }
 }

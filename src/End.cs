@@ -72,7 +72,7 @@ public class End : MonoBehaviour {
                 // the delayed CompleteLevel cannot run a second time.
                 LevelManager.Instance.CancelInvoke();
                 LevelManager.Instance.CompleteLevel();
-                count = 0;
+                didInvokeEnd = false;
 
             }
             else

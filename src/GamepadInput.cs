@@ -48,9 +48,9 @@ public class GamepadInput : MonoBehaviour
 					Invoke("Left", 0);
 				}
 				
-				if (gp_v > axisThreshold && gp_v > prev_v || gp_lv > axisThreshold && gp_lv > prev_v || gp_up) {
+				if (gp_v > axisThreshold && gp_v > prev_v || gp_lv > axisThreshold && gp_lv > prev_lv || gp_up) {
 					Invoke("Up", 0);
-				} else if (gp_v < -axisThreshold && gp_v < prev_v || gp_lv < -axisThreshold && gp_lv < prev_v || gp_down) {
+				} else if (gp_v < -axisThreshold && gp_v < prev_v || gp_lv < -axisThreshold && gp_lv < prev_lv || gp_down) {
 					Invoke("Down", 0);
 				}
 			}

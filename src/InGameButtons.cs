@@ -28,7 +28,7 @@ public class InGameButtons : MonoBehaviour
 
     private bool touch;
 
-	void Start()
+	void Awake()
     {
         if (ControllerType.Instance.controllerType == Instance.ControllerType.NoTouch)
             touch = false;

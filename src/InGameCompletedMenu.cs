@@ -425,9 +425,7 @@ public class InGameCompletedMenu : RotatingMenu
 		thisLanguageManager = LanguageManager.Instance;
 		ContentPack content = LevelManager.Instance.mainContent;
 
-        // This uses +=, and InitScoreground runs from both Start and Enable, so OnButtonClick can
-        // be registered more than once.
-        UIEventListener.Get(scoregroundButton).onClick += OnButtonClick;
+        UIEventListener.Get(scoregroundButton).onClick = OnButtonClick;
 
         if(!isTouchDevice)
         {

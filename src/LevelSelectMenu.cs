@@ -189,9 +189,9 @@ public class LevelSelectMenu : MonoBehaviour {
 		// Starting at -2 means the first two indices are visited twice, so those items end up
 		// placed by their later, larger offset.
 		for (int i = -2; i < items.Count; i++) {
-			// Wraps any offset into 0..Count-1; adding Count keeps the modulo non-negative. With
-			// Selection 0, i = -2 and 5 items: (0-2-2+5)%5 = 1.
-			int itemIndex = (Selection - 2 + i + items.Count) % items.Count;
+			// Wraps any offset into 0..Count-1, also for packs shorter than the offset. With
+			// Selection 0, i = -2 and 5 items: (0-2-2)%5+5 = 1.
+			int itemIndex = ((Selection - 2 + i) % items.Count + items.Count) % items.Count;
 			LevelSelectMenuItem item = items[itemIndex];
 			
 			NGUITools.SetActive(item.gameObject, true);

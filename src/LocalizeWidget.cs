@@ -115,6 +115,10 @@ public class LocalizeWidget : MonoBehaviour
                 }
             }
         }
+        if (LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != language)
+        {
+            LanguageManager.Instance.ChangeLanguage(language);				//change back to original language when no key matched
+        }
     }
     private string FormatStringKey(string keyWithSpaces)
     {

@@ -356,10 +356,10 @@ public class MainMenu : RotatingMenu {
 		NGUITools.SetActive(gameObject, false);
 		
 		System.Action ExecFunction = () => {
-			NGUITools.SetActive(gameObject, true);
+			NGUITools.SetActive(controlsMenu.gameObject, true);
 		};
-		// Each controller type opens its own localized splash; the menu comes back when the splash
-		// finishes.
+		// Each controller type opens its own localized splash; the controls menu opens when the
+		// splash finishes.
 		if(ControllerType.Instance.controllerType == Instance.ControllerType.Touch){
 			splashMenu.Enable(thisLanguageManager.GetTexture("Localization.ControlsSplashTouch"), ExecFunction);
 		}

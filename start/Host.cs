@@ -16,6 +16,7 @@ public class Host
 	public static Host Start(int scene)
 	{
 		Engine.Reset();
+		Input.joystickNames = (Environment.GetEnvironmentVariable("GAME_JOYSTICKS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 		Engine.SceneNames = Scenes.Names;
 		Engine.BuildScene = Scenes.Build;
 		Engine.LoadScene(scene);
@@ -48,6 +49,12 @@ public class Host
 		store.PurchaseFailedEvent += error => events.Add("store: purchase failed: " + error);
 		store.RestorePurchasesSuccesfulEvent += () => events.Add("store: restored");
 		store.RestorePurchasesFailedEvent += error => events.Add("store: restore failed: " + error);
+	}
+
+	/// <summary>Ends the player as the engine does on quitting: every object gets OnDisable and OnDestroy.</summary>
+	public static void Quit()
+	{
+		foreach (GameObject g in Engine.SceneObjects.Where(g => g.transform.parent == null).ToList()) UnityEngine.Object.DestroyImmediate(g);
 	}
 
 	public void Wait(float seconds) { Frames(Mathf.RoundToInt(seconds / Engine.FrameTime)); }

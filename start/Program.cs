@@ -19,5 +19,6 @@ public static class Program
 			if (args.Length > 0) Console.WriteLine("> " + command);
 			foreach (string line in host.Command(command)) Console.WriteLine(line);
 		}
+		Host.Quit();
 	}
 }

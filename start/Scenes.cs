@@ -256,7 +256,8 @@ public static class Scenes
 		Add<PlayerCollisionHandler>(ball);
 		ParticleSystem trail = Add<ParticleSystem>(Obj("Trail", ball.transform));
 		Add<PlayerParticleTrails>(ball, x => x.particleSystems = new[] { trail });
-		Add<TricycleParticleTrails>(ball, x => x.particleSystems = new[] { trail });
+		ParticleSystem tricycleTrail = Add<ParticleSystem>(Obj("Tricycle Trail", ball.transform));
+		Add<TricycleParticleTrails>(ball, x => x.particleSystems = new[] { tricycleTrail });
 		Add<PlayerSpinner>(ball, x => x.spinner = Obj("Spinner", ball.transform));
 		GameObject blend = Obj("Ball Blend", ball.transform);
 		Add<MeshRenderer>(blend);

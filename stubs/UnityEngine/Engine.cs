@@ -35,7 +35,7 @@ namespace UnityEngine
 		/// <summary>Clears every object, queue, key and timer, as a fresh start of the player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject g in objects) g.destroyed = true;
+			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear(); destroyQueue.Clear(); invokes.Clear(); routines.Clear(); sceneLoads.Clear();
 			Log.Clear(); Sounds.Clear(); GuiLines.Clear();
 			QuitRequested = false; fixedTime = 0;
@@ -222,7 +222,9 @@ namespace UnityEngine
 			{
 				foreach (GameObject x in tree)
 				{
-					if (!x.activeFlag && !ReferenceEquals(x, g)) continue;
+					bool was = true;
+					for (Transform t = x.transform; !ReferenceEquals(t.go, g); t = t.parentT) was &= t.go.activeFlag;
+					if (!was) continue;
 					foreach (MonoBehaviour b in x.components.OfType<MonoBehaviour>())
 					{
 						routines.RemoveAll(r => ReferenceEquals(r.owner, b));

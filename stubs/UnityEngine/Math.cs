@@ -276,10 +276,11 @@ namespace UnityEngine
 		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
+	[Serializable]
 	public class AnimationCurve
 	{
-		Keyframe[] k;
-		bool smooth;
+		[SerializeField] Keyframe[] k;
+		[SerializeField] bool smooth;
 		public AnimationCurve() { k = new Keyframe[0]; }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public Keyframe[] keys

@@ -121,8 +121,8 @@ public class Host
 		var screen = new Dictionary<string, string>();
 		foreach (GameObject g in Engine.SceneObjects.Where(g => g.activeInHierarchy))
 		{
-			string path = g.name;
-			for (Transform t = g.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+			string path = Segment(g.transform);
+			for (Transform t = g.transform.parent; t != null; t = t.parent) path = Segment(t) + "/" + path;
 			foreach (UIWidget widget in g.GetComponents<UIWidget>().Where(x => x.enabled))
 			{
 				if (widget is UILabel label && !string.IsNullOrEmpty(label.text)) screen[path] = label.text;
@@ -135,6 +135,14 @@ public class Host
 		for (int i = 0; i < Engine.GuiLines.Count; i++) screen["gui " + (i + 1)] = Engine.GuiLines[i];
 		if (LevelTimer.Instance != null && LevelTimer.Instance.Elapsed > 0) screen["timer"] = LevelTimer.Instance.Elapsed.ToString("0.00", CultureInfo.InvariantCulture);
 		return screen;
+	}
+
+	// A name, numbered (#2, #3..) where earlier siblings share it.
+	static string Segment(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int n = Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).TakeWhile(c => c != t).Count(c => c.name == t.name);
+		return n == 0 ? t.name : t.name + " #" + (n + 1);
 	}
 
 	/// <summary>What changed on screen since the last report, then sounds, store answers and Debug lines.</summary>

@@ -107,7 +107,7 @@ public static class Scenes
 		Add<LevelTimer>(Obj("LevelTimer", m));
 		Add<iO.InputManager>(Obj("InputManager", m));
 		Add<AchievementManager>(Obj("AchievementManager", m));
-		Add<FramesPerSecondManager>(Obj("FramesPerSecondManager", m));
+		Add<FramesPerSecondManager>(Obj("FramesPerSecondManager", m), f => { f.debugFPS = true; f.debugTextColor = Color.white; });
 		Add<ControllerDebug>(Obj("ControllerDebug", m));
 		Add<ScoregroundPlugin>(Obj("ScoregroundPlugin", m), s => { s.apiKey = "scoreground-stand-in-key"; s.isTime = true; });
 

@@ -175,7 +175,6 @@ public class ControlsTests : SceneTest, IDisposable
 		Environment.SetEnvironmentVariable("GAME_JOYSTICKS", "Pad A,Pad B");
 		Application.targetFrameRate = -1;
 		Restart(2);
-		Get<FramesPerSecondManager>("FramesPerSecondManager").debugFPS = true;
 		Input.joystickNames = new[] { "Pad C" };
 		Do("wait 2");
 		Assert.Equal(60, Application.targetFrameRate);

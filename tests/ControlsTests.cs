@@ -30,14 +30,6 @@ public class ControlsTests : SceneTest, IDisposable
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
 
-	void Restart(int scene, RuntimePlatform platform = RuntimePlatform.Android)
-	{
-		Application.platform = platform;
-		host = Host.Start(scene);
-		output.Clear();
-		output.AddRange(host.Report());
-	}
-
 	// The main menu's Controls item, then its splash.
 	void OpenControls() { Do("click Main Item 6 1", "wait 0.5", "click Main Button", "wait 0.5", "key Return", "wait 0.5"); }
 

@@ -30,8 +30,7 @@ public class InGameMenuTests : SceneTest, IDisposable
 	{
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", dir);
-		host = Host.Start(2);
-		output.Clear();
+		Restart(2);
 	}
 
 	[Fact]

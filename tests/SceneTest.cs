@@ -25,6 +25,15 @@ public abstract class SceneTest
 		output.AddRange(host.Report());
 	}
 
+	/// <summary>Starts the player afresh, as a new run of the program, at scene index.</summary>
+	protected void Restart(int scene, RuntimePlatform platform = RuntimePlatform.Android)
+	{
+		Application.platform = platform;
+		host = Host.Start(scene);
+		output.Clear();
+		output.AddRange(host.Report());
+	}
+
 	/// <summary>Runs typed commands as the start program does; returns what they printed.</summary>
 	protected List<string> Do(params string[] commands)
 	{

@@ -1,5 +1,6 @@
 // The host's loop: starts a scene, runs frames, takes typed commands and tells what changed on
-// screen (active labels, sprites and textures, GUI labels, the ball, sounds, music, Debug lines).
+// screen (active labels, sprites, textures and TextMesh texts, GUI labels, the ball, sounds, music,
+// Debug lines).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -129,6 +130,7 @@ public class Host
 				if (widget is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName)) screen[path + " sprite"] = sprite.spriteName;
 				if (widget is UITexture texture && texture.mainTexture != null) screen[path + " texture"] = texture.mainTexture.name;
 			}
+			if (g.GetComponent<TextMesh>() is TextMesh mesh && !string.IsNullOrEmpty(mesh.text)) screen[path + " text"] = mesh.text;
 			if (g.GetComponent<Player>() is Player p)
 				screen["ball in " + g.transform.parent.name] = string.Format(CultureInfo.InvariantCulture, "at ({0:0.0}, {1:0.0}) speed {2:0.0} scale {3:0.00}", g.transform.position.x, g.transform.position.y, p.Velocity, p.Scale);
 		}

@@ -244,7 +244,8 @@ public static class Scenes
 	}
 
 	// A level: the ball on a floor line, a booster, a wall line, a pit that pushes the ball out of
-	// the level to the left, the goal at endX, the following main camera and the preview camera.
+	// the level to the left, the goal at endX, the following main camera and the preview camera;
+	// tutorial levels show a translated 3D text.
 	static GameObject Level(string name, float endX, bool practice = false)
 	{
 		GameObject root = Obj(name);
@@ -275,6 +276,7 @@ public static class Scenes
 
 		Line("Line", r, new Vector3(0, -0.6f, 0), new Vector3(2000, 0.2f, 1), 0);
 		Line("Line", r, new Vector3(8, 1.5f, 0), new Vector3(0.2f, 2, 1), 0);
+		if (name.StartsWith("Tutorial")) Add<Localizer>(Add<TextMesh>(Obj("Tutorial Text", r)).gameObject, x => x.stringKey = Key.Tutorial);
 		if (practice)
 		{
 			GameObject text = Obj("ControlsInstructionText", r);

@@ -99,12 +99,9 @@ public class MenuTests : SceneTest
 		Do(Right, Pause, "key Return", Pause);
 		Assert.True(MusicManager.Instance.Mute);
 		Assert.Equal("sound_icon_mute", Sprite("Main Item 1", "Image"));
-		var mesh = new GameObject("Mesh").AddComponent<TextMesh>();
-		mesh.gameObject.AddComponent<Localizer>().stringKey = Key.Levels;
 		var strings = new GameObject("Strings").AddComponent<StringLocalizer>();
 		Do(Right, Pause, "key Return", Pause);
 		Assert.Equal("Taal", Text("Label", 1));
-		Assert.Equal("Niveaus", mesh.text);
 		Assert.Equal("Beste tijd", strings.TranslateString("Best Time"));
 		Do("key Backspace");
 		Assert.Equal("Druk op een toets", Text("Press To Start"));
@@ -113,6 +110,8 @@ public class MenuTests : SceneTest
 		Assert.Equal("Muziek", Text("Label", 1));
 		Do(Left, Pause, "key Return");
 		Assert.Equal(new[] { "Uitleg", "Niveaus", "Terug" }, new[] { "Tutorial", "Levels", "Back" }.Select(n => Host.Find(n).GetComponentInChildren<UILabel>().text));
+		Do("click Tutorial");
+		Assert.Equal("Uitleg", Get<TextMesh>("Tutorial Text").text);
 		NoErrors();
 	}
 

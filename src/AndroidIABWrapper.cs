@@ -53,7 +53,7 @@ public class AndroidIABWrapper : IDisposable, IStore {
     }
     /// <summary>
     /// Rebuilds the product cache and replays every owned purchase as a success, which is how
-    /// restore unlocks content.
+    /// restore unlocks content; like a failure, it is reported on the restore event too.
     /// </summary>
     private void GoogleIABManager_queryInventorySucceededEvent(List<GooglePurchase> purchases, List<GoogleSkuInfo> products) {
         Debug.Log("AndroidIABWrapper Received inventory");
@@ -74,6 +74,7 @@ public class AndroidIABWrapper : IDisposable, IStore {
             GooglePurchase purchase = purchases[i];
             GoogleIABManager_purchaseSucceededEvent(purchase);
         }
+        if (RestorePurchasesSuccesfulEvent != null) RestorePurchasesSuccesfulEvent();
     }
     private void GoogleIABManager_billingNotSupportedEvent(string error) {
         billingSupported = false;

@@ -67,8 +67,10 @@ public class KeyParser : MonoBehaviour
 	void OnDisable ()
 	{
 		SmartLocalization.LanguageManager.Instance.OnChangeLanguage -= OnLanguageChanged;
-		// Saving on disable keeps the last loaded culture as the stored and default language.
-		SaveLanguage ();
+		// Saving on disable keeps the last loaded culture as the stored and default language; a
+		// destroyed second KeyParser never took the language manager and saves nothing.
+		if (thisLanguageManager != null)
+			SaveLanguage ();
 	}
 	
 	private LanguageManager thisLanguageManager;

@@ -131,12 +131,6 @@ public class LevelGroupMenu : RotatingMenu
             Selection = Selection % 3;
         }
 
-        // Stops Selection from going past the last collection when fewer are loaded.
-        if (Selection >= manager.GetLevelCollectionCount())
-        {
-            Selection = manager.GetLevelCollectionCount() - 1;
-        }
-
         // k is the first collection index for this menu, matching the offsets used in Select and
         // OnMainButtonClick.
         var k = 0;
@@ -148,6 +142,12 @@ public class LevelGroupMenu : RotatingMenu
         else if (levelPackMenu.menuSelection == 2)
         {
             k = 7;
+        }
+
+        // Keeps Selection on this menu's buttons when fewer collections are loaded.
+        if (Selection >= manager.GetLevelCollectionCount() - k)
+        {
+            Selection = manager.GetLevelCollectionCount() - k - 1;
         }
 
         for (int i = k; i < manager.GetLevelCollectionCount(); i++)

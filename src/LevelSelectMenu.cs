@@ -79,6 +79,7 @@ public class LevelSelectMenu : MonoBehaviour {
 	
 	public void Enable (LevelCollection levels, int selection) {
 		packname = levels.title;
+		packnumber = levelPackMenu.menuSelection;
 		NGUITools.SetActive(gameObject, true);
 		
 		if(!touch) {
@@ -100,9 +101,6 @@ public class LevelSelectMenu : MonoBehaviour {
 		// UnFocus indexes items with it.
 		if(this.selection >= items.Count){
 			this.selection = 0;
-			// The incoming selection is also forced to 0 in that case, so the caller's value is
-			// dropped whenever the old one was out of range.
-			selection = 0;
 		}
 	
 		// items was just rebuilt, so this unfocuses a fresh item at the old index rather than the

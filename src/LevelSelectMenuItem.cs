@@ -29,9 +29,8 @@ public class LevelSelectMenuItem : MonoBehaviour {
 	public Vector3 focusedSize = new Vector3(1.1f, 1.1f, 1.1f);
 	
 	private void Update () {
-		// Computed as last minus now, so it is negative and spins the wheel backwards;
-		// lastRealTime is 0 on the first frame, giving one large jump.
-		float deltaTime = lastRealTime - Time.realtimeSinceStartup;
+		// lastRealTime is set in Init, so the first frame gives no large jump.
+		float deltaTime = Time.realtimeSinceStartup - lastRealTime;
 		if (!focused) innerWheel.Rotate(0, 0, innerWheelRotationSpeed * deltaTime, Space.Self);
 		
 		lastRealTime = Time.realtimeSinceStartup;
@@ -40,6 +39,7 @@ public class LevelSelectMenuItem : MonoBehaviour {
 	public void Init (LevelSelectMenu parent) {
 	  
 		this.parent = parent;
+		lastRealTime = Time.realtimeSinceStartup;
 		
 		// Reads the dlc flag set by the menu before Init; both states use the same sprite for DLC
 		// items.

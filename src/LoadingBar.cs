@@ -18,8 +18,8 @@ public class LoadingBar : MonoBehaviour
 
     void Start()
     {
-        // Loading starts one second after Start so the spinning icon is seen.
-        Invoke("LoadLevel", 1);//delay loading the level by 1 second.
+        // Loading starts delay seconds after Start so the spinning icon is seen.
+        Invoke("LoadLevel", delay);//delay loading the level by delay seconds.
     }
 
     public void LoadLevel()

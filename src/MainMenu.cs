@@ -44,6 +44,7 @@ public class MainMenu : RotatingMenu {
 	
 	protected override void OnEnable () {
 		base.OnEnable();
+		SmartLocalization.LanguageManager.Instance.OnChangeLanguage += OnLanguageChanged;
 	}
 	
 	public void Enable () {
@@ -112,8 +113,6 @@ public class MainMenu : RotatingMenu {
 		// The input manager is switched off while the main menu is up.
 		InputManager.Instance.gameObject.SetActive(false);
 		
-		SmartLocalization.LanguageManager.Instance.OnChangeLanguage += OnLanguageChanged;
-		
 		started = true;
 		
 		// Clicks, Forward and Reverse are ignored until inputDelay seconds after Start.
@@ -123,8 +122,7 @@ public class MainMenu : RotatingMenu {
 	protected override void OnDisable () {
 		base.OnDisable();
 		
-		// Unsubscribed on disable but subscribed only in Start, so after the menu has been hidden
-		// once, language changes no longer reach OnLanguageChanged.
+		// Subscribed again in OnEnable, so language changes reach OnLanguageChanged while shown.
 		SmartLocalization.LanguageManager.Instance.OnChangeLanguage -= OnLanguageChanged;
 	}
 	

@@ -37,7 +37,7 @@ public class PlayerBounceThingy : MonoBehaviour {
 		// lags further than that, e.g. 2.5 units.
 		if(displacement.magnitude > maxDistance) {
 			displacement = displacement.normalized * maxDistance;
-			position = targetPosition + displacement;
+			position = targetPosition - displacement;
 		}
 		
 		// Friction of 0.1 keeps 90% of the velocity each physics step; a value of 1 stops all

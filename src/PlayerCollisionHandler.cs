@@ -123,9 +123,8 @@ public class PlayerCollisionHandler : MonoBehaviour {
             break;
         case lineName:
             difference = GetCollisionVelocity(opponent);
-						// Lerp clamps difference to 0..1, so volume is at most maxVelocity/100;
-						// any impact speed of 1 or more gives full volume.
-						volume = Mathf.Lerp(0,maxVelocity,difference)/100.0f;						
+						// The impact speed as a part of maxVelocity, clamped to 0..1.
+						volume = Mathf.InverseLerp(0,maxVelocity,difference);
 						if (SFXManager.Instance != null)
 						{
 		                SFXManager.Instance.PlayOneTime("Bounce", volume, 1.0f);

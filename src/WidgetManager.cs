@@ -23,9 +23,9 @@ public class WidgetManager : MonoBehaviour
 			}
 		}else
 		{
-			// Searches the scene by name on every frame until the widget is found. It throws if no
-			// "ControlsInstructionText" object or component exists.
-			lw = GameObject.Find("ControlsInstructionText").GetComponent<LocalizeWidget>();
+			// Searches the scene by name on every frame until the widget is found active.
+			GameObject text = GameObject.Find("ControlsInstructionText");
+			if (text != null) lw = text.GetComponent<LocalizeWidget>();
 		}
 	}
 }

@@ -59,8 +59,10 @@ public class ControlsTests : SceneTest, IDisposable
 		Assert.Null(Host.Find("Player"));
 		Assert.Null(Host.Find("Controls Menu"));
 		Assert.DoesNotContain(Engine.GuiLines, l => l.StartsWith("WASD"));
+		LevelManager.Instance.testControlsLevel.transform.Find("ControlsInstructionText").gameObject.SetActive(false);
 		OpenControls();
 		Assert.NotNull(Host.Find("Player"));
+		Assert.DoesNotContain(output, l => l.StartsWith("log: exception"));
 		Do("key Escape");
 		Assert.NotNull(Host.Find("Main Menu"));
 		Assert.Null(Host.Find("Player"));

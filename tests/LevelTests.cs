@@ -80,9 +80,9 @@ public class LevelTests : SceneTest
 	{
 		Play();
 		Place(7, 1.5f, 0.3f);
-		Assert.Contains("played sound Bounce volume 0.05", Do("wait 2"));
+		Assert.Contains("played sound Bounce volume 0.02", Do("wait 2"));
 		Place(7, 1.5f, 14);
-		Assert.Contains("played sound Bounce volume 0.17", Do("wait 0.1"));
+		Assert.Contains("played sound Bounce volume 0.83", Do("wait 0.1"));
 
 		ParticleSystem sparks = Get<ParticleSystem>("Sparks"), smoke = Get<ParticleSystem>("Smoke"), trail = Get<ParticleSystem>("Trail");
 		Material blend = Host.Find("Ball Blend").renderer.material, tint = Host.Find("Ball Tint").renderer.material;
@@ -107,6 +107,10 @@ public class LevelTests : SceneTest
 		Do("release RightArrow", "hold Space 0.2");
 		Assert.True(smoke.emitted > 0);
 		Assert.Equal(Color.gray, tint.color);
+
+		Place(-30, 0);
+		host.Frames(1);
+		Assert.InRange(Host.Find("Ball Light").transform.position.x, -33f, -30f);
 	}
 
 	[Fact]

@@ -53,6 +53,9 @@ public class MenuTests : SceneTest
 		Assert.Equal("[ffffff]Impossiball", Host.Find("Pack Item 1").transform.Find("Label").GetComponent<UILabel>().text);
 		Do(Left, Pause);
 		Assert.Equal("Completed 2/2", Text("Caption"));
+		foreach (string name in new[] { "incrediball", "demo" }) LevelManager.Instance.content.First(p => p.name == name).Hide();
+		Do("key Backspace", "click Impeccaball Packs");
+		Assert.Equal("Impossiball\nLevels", Text("Title"));
 		NoErrors();
 	}
 
@@ -76,6 +79,7 @@ public class MenuTests : SceneTest
 		Assert.Equal("First Roll(Clone)", LevelManager.Instance.currentLevelRoot.name);
 		Do("key Backspace");
 		Assert.NotNull(Host.Find("Level Group Menu"));
+		Assert.DoesNotContain("log: Group isnt 1 or 2", output);
 		Do("key Backspace", "click Levels", Pause, "key Return", Pause, "key Return");
 		Assert.Equal("splash_classic_1", Get<UITexture>("Splash Image").mainTexture.name);
 		Do("key Return");
@@ -128,6 +132,8 @@ public class MenuTests : SceneTest
 			host = Host.Start(2);
 			Assert.Equal("nl", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 			Assert.Equal("Druk op een toets", Text("Press To Start"));
+			new GameObject("KeyParser").AddComponent<KeyParser>();
+			Assert.DoesNotContain(Do("wait 0.1"), l => l.StartsWith("log: exception"));
 		}
 		finally { Directory.Delete(dir, true); }
 	}
@@ -158,10 +164,14 @@ public class MenuTests : SceneTest
 	{
 		var label = new GameObject("Odd").AddComponent<UILabel>();
 		label.text = "Impeccaball";
-		label.gameObject.AddComponent<LocalizeWidget>().stringKey = Key.Levels;
+		label.gameObject.AddComponent<LocalizeWidget>().stringKey = Key.PressToStart;
 		Do("wait 0.1");
 		Assert.Equal("Impeccaball", label.text);
 		Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+		LanguageManager.Instance.ChangeLanguage("nl");
+		label.gameObject.SetActive(false);
+		label.gameObject.SetActive(true);
+		Assert.Equal("nl", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 		NoErrors();
 	}
 }

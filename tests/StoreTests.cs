@@ -66,7 +66,9 @@ public class StoreTests : SceneTest
 	[Fact]
 	public void RestoreReplaysOwnedPurchasesAndAFailedQueryReportsOnBothEvents()
 	{
-		Assert.DoesNotContain(Do("restore"), l => l.StartsWith("store: bought"));
+		var restored = Do("restore");
+		Assert.DoesNotContain(restored, l => l.StartsWith("store: bought"));
+		Assert.Contains("store: restored", restored);
 		Assert.True(Pack("incrediball").IsLocked);
 		GoogleIAB.MarkBoughtForTest("contentpack_incrediball");
 		Assert.Contains("store: bought contentpack_incrediball", Do("restore"));

@@ -26,11 +26,11 @@ public class InfoMenu : MonoBehaviour
 
     void OnBack(GameObject obj)
     {
-        if ((SFXManager.Instance != null))
+        if (SFXManager.Instance != null)
             SFXManager.Instance.PlayOneTime("Cancel");
 
         NGUITools.SetActive(mainMenu.gameObject, true);
-        NGUITools.SetActive(base.gameObject, false);
+        NGUITools.SetActive(gameObject, false);
     }
 
     void OnCancel()

@@ -54,7 +54,7 @@ public class LevelGroupMenu : RotatingMenu
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            OnBack(base.gameObject);
+            OnBack(gameObject);
         }
     }
 
@@ -69,7 +69,7 @@ public class LevelGroupMenu : RotatingMenu
 
     void Awake()
     {
-        if (ControllerType.Instance.controllerType == 0)
+        if (ControllerType.Instance.controllerType == Instance.ControllerType.NoTouch)
         {
             touch = false;
         }
@@ -101,8 +101,8 @@ public class LevelGroupMenu : RotatingMenu
 
         if (group == 1 || group == 2)
         {
-            base.transform.Find("wheel outer").GetComponent<UISprite>().spriteName = outerringSprite;
-            base.transform.Find("Main Button").transform.Find("Button").GetComponent<UISprite>().spriteName = halfcircleSprite;
+            transform.Find("wheel outer").GetComponent<UISprite>().spriteName = outerringSprite;
+            transform.Find("Main Button").transform.Find("Button").GetComponent<UISprite>().spriteName = halfcircleSprite;
         }
         else
         {
@@ -112,9 +112,9 @@ public class LevelGroupMenu : RotatingMenu
 
 
 
-        NGUITools.SetActive(base.gameObject, true);
+        NGUITools.SetActive(gameObject, true);
         mayPlaySound = false;
-        base.OnEnable();
+        OnEnable();
         // Buttons are rebuilt on each call so locked and completed states are current.
         ClearItemButtons();
 
@@ -131,26 +131,26 @@ public class LevelGroupMenu : RotatingMenu
             Selection = Selection % 3;
         }
 
-        // k is the first collection index for this menu, matching the offsets used in Select and
+        // The first collection index for this menu, matching the offsets used in Select and
         // OnMainButtonClick.
-        var k = 0;
+        var firstCollectionIndex = 0;
 
         if (levelPackMenu.menuSelection == 1)
         {
-            k = 1;
+            firstCollectionIndex = 1;
         }
         else if (levelPackMenu.menuSelection == 2)
         {
-            k = 7;
+            firstCollectionIndex = 7;
         }
 
         // Keeps Selection on this menu's buttons when fewer collections are loaded.
-        if (Selection >= manager.GetLevelCollectionCount() - k)
+        if (Selection >= manager.GetLevelCollectionCount() - firstCollectionIndex)
         {
-            Selection = manager.GetLevelCollectionCount() - k - 1;
+            Selection = manager.GetLevelCollectionCount() - firstCollectionIndex - 1;
         }
 
-        for (int i = k; i < manager.GetLevelCollectionCount(); i++)
+        for (int i = firstCollectionIndex; i < manager.GetLevelCollectionCount(); i++)
         {
             if (levelPackMenu.menuSelection == 1 && (i == 7)) { break; } //prevents loading the second pack in the first pack menu
             LevelCollection levels = manager.GetLevelCollection(i);
@@ -175,7 +175,7 @@ public class LevelGroupMenu : RotatingMenu
 
     public void Disable()
     {
-        NGUITools.SetActive(base.gameObject, false);
+        NGUITools.SetActive(gameObject, false);
     }
 
     /// <summary>
@@ -184,7 +184,7 @@ public class LevelGroupMenu : RotatingMenu
     /// </summary>
     void Select(int index)
     {
-        if ((SFXManager.Instance != null) && mayPlaySound)
+        if (SFXManager.Instance != null && mayPlaySound)
             SFXManager.Instance.PlayOneTime("Rotate");
         // The first Select after Enable is silent; later ones play the rotate sound.
         mayPlaySound = true;
@@ -227,37 +227,37 @@ public class LevelGroupMenu : RotatingMenu
         thisLanguageManager = SmartLocalization.LanguageManager.Instance;
         string title = newPack.title;
         // The last character of the title supplies the pack number shown after the localized name.
-        string charackter = title.Substring(title.Length - 1);
+        string packNumberText = title.Substring(title.Length - 1);
         title = FormatLevelString(newPack.title);
 
-        charackter = charackter.Replace(" ", string.Empty);
-        int chnum = 0;
+        packNumberText = packNumberText.Replace(" ", string.Empty);
+        int packNumber = 0;
 
-        if (charackter.Contains("1") || charackter.Contains("2") || charackter.Contains("3") ||
-            charackter.Contains("4") || charackter.Contains("5") || charackter.Contains("6"))
+        if (packNumberText.Contains("1") || packNumberText.Contains("2") || packNumberText.Contains("3") ||
+            packNumberText.Contains("4") || packNumberText.Contains("5") || packNumberText.Contains("6"))
         {
             // Only a single digit from 1 to 6 is kept; any other ending shows no number.
-            chnum = (Convert.ToInt32(charackter)); //= Nummers in naam (cijfer)
+            packNumber = Convert.ToInt32(packNumberText); //= Nummers in naam (cijfer)
         }
 
-        if (chnum >= 1 && chnum <= 6)
+        if (packNumber >= 1 && packNumber <= 6)
         {
-            charackter = chnum.ToString();
+            packNumberText = packNumber.ToString();
         }
         else
         {
-            charackter = string.Empty;
+            packNumberText = string.Empty;
         }
         if (levelPackMenu.menuSelection == 2)
         {
             // Menu 2 titles are not localized and show the name with "Levels" on a second line.
-            titleLabel.text = string.Empty + title + "\nLevels";
+            titleLabel.text = title + "\nLevels";
         }
         else
         {
             // Localization key is "Localization." plus the title with digits and spaces removed,
             // e.g. "Classic 3" gives "Localization.Classic".
-            titleLabel.text = string.Format(titleFormat, thisLanguageManager.GetTextValue("Localization." + title) + " " + charackter.ToString());
+            titleLabel.text = string.Format(titleFormat, thisLanguageManager.GetTextValue("Localization." + title) + " " + packNumberText);
         }
 
         // Reads like " 4/10", progress over pack length, after the localized "Completed".
@@ -274,7 +274,7 @@ public class LevelGroupMenu : RotatingMenu
         }
         else
         {
-            OnMainButtonClick(base.gameObject);
+            OnMainButtonClick(gameObject);
         }
     }
 
@@ -297,7 +297,7 @@ public class LevelGroupMenu : RotatingMenu
 
     private void OnMainButtonClick(GameObject obj)
     {
-        if ((SFXManager.Instance != null))
+        if (SFXManager.Instance != null)
             SFXManager.Instance.PlayOneTime("Confirm");
 
 
@@ -319,7 +319,7 @@ public class LevelGroupMenu : RotatingMenu
 
     private void OnBack(GameObject obj)
     {
-        if ((SFXManager.Instance != null))
+        if (SFXManager.Instance != null)
             SFXManager.Instance.PlayOneTime("Cancel");
 
         NGUITools.SetActive(levelPackMenu.gameObject, true);
@@ -392,11 +392,11 @@ public class LevelGroupMenu : RotatingMenu
 
     private void OnConfirm()
     {
-        OnMainButtonClick(base.gameObject);
+        OnMainButtonClick(gameObject);
     }
 
     private void OnCancel()
     {
-        OnBack(base.gameObject);
+        OnBack(gameObject);
     }
 }

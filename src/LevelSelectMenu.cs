@@ -77,7 +77,7 @@ public class LevelSelectMenu : MonoBehaviour {
 		}
 	}
 	
-	public void Enable (LevelCollection levels, int selection) {
+	public void Enable (LevelCollection levels, int index) {
 		packname = levels.title;
 		packnumber = levelPackMenu.menuSelection;
 		NGUITools.SetActive(gameObject, true);
@@ -99,19 +99,19 @@ public class LevelSelectMenu : MonoBehaviour {
 		
 		// The previous selection can point past a shorter new pack; it is reset to 0 before
 		// UnFocus indexes items with it.
-		if(this.selection >= items.Count){
-			this.selection = 0;
+		if(selection >= items.Count){
+			selection = 0;
 		}
 	
 		// items was just rebuilt, so this unfocuses a fresh item at the old index rather than the
 		// one focused before.
-		items[this.selection].UnFocus();
+		items[selection].UnFocus();
 		
-		this.selection = selection;
+		selection = index;
 		
 		RepositionItems(0);
 		
-		items[selection].Focus();
+		items[index].Focus();
 		
 		Preview();
 		
@@ -127,7 +127,7 @@ public class LevelSelectMenu : MonoBehaviour {
 	}
 
 	void AddLevel (LevelInfo level) {
-		LevelSelectMenuItem item = (LevelSelectMenuItem)(GameObject.Instantiate(itemPrefab));
+		LevelSelectMenuItem item = GameObject.Instantiate(itemPrefab);
 		item.transform.parent = transform;
 		item.transform.localScale = Vector3.one;
 		
@@ -141,7 +141,7 @@ public class LevelSelectMenu : MonoBehaviour {
 		   item.titleLabel.text = string.Format(LevelSelectMenu.titleLabelFormat, level.name); 
 		}
 		
-		item.captionLabel.text = level.Completed ? (thisLanguageManager.GetTextValue("Localization.BestTime") + string.Format(LevelSelectMenu.captionLabelCompleted, level.BestTime)) : string.Empty;
+		item.captionLabel.text = level.Completed ? (thisLanguageManager.GetTextValue("Localization.BestTime") + string.Format(LevelSelectMenu.captionLabelCompleted, level.BestTime)) : captionLabelUncompleted;
 		
 		SetAwardSprite(item.awardSprite, level.Award);
 		// These three pack titles get the alternate ring sprite, and dlc must be set before Init,
@@ -195,7 +195,7 @@ public class LevelSelectMenu : MonoBehaviour {
 			NGUITools.SetActive(item.gameObject, true);
 			// Items are laid out along deltaPos by their offset from the selection; t shifts the
 			// whole wheel part of a step while a slide runs.
-			item.transform.localPosition = itemOrigin.localPosition + (deltaPos * ((float)i - 2f + t));
+			item.transform.localPosition = itemOrigin.localPosition + (deltaPos * (i - 2f + t));
 		}
 	}
 	
@@ -219,10 +219,6 @@ public class LevelSelectMenu : MonoBehaviour {
 			// goes to the last one. An empty list divides by zero here.
 			selection = (value + items.Count) % items.Count;
 			Preview();
-		
-				// This only creates the iterator without starting it, so nothing here moves the
-				// items; the motion comes from Slide.
-				SlideRoutine(selection);
 			
 			items[selection].Focus();
 		}
@@ -250,7 +246,7 @@ public class LevelSelectMenu : MonoBehaviour {
 		// The menu is disabled first, which unloads the preview level, before the chosen level is
 		// loaded either now or after the splash.
 		Disable();
-		System.Action ExecFunction = () => {
+		System.Action startLevel = () => {
 			Debug.Log(LevelManager.Instance.currentLevelRoot);
 			LevelInfo level = currentLevelCollection[Selection];
 			LevelManager.Instance.LoadLevel(level);
@@ -263,26 +259,26 @@ public class LevelSelectMenu : MonoBehaviour {
 				MusicManager.Instance.beginPlayback(MusicManager.Instance.getNewEntryPoint());
 			}
 		};
-		//If startScreen is null
+		//If startSplash is null
 		if (currentLevelCollection.startSplash == null)
 		{
-			ExecFunction();
+			startLevel();
 			return;
 		}
-		//If startScreens array count is less than the current level number
+		//If the startSplash array count is less than the current level number
 
 		if (currentLevelCollection.startSplash.Length < System.Convert.ToInt16(currentLevelCollection[Selection].number))
 		{
-			ExecFunction();
+			startLevel();
 			return;
 		}
-		//If the selected startScreen is not null
+		//If the selected startSplash is not null
 		
 		if (currentLevelCollection.startSplash[System.Convert.ToInt16(currentLevelCollection[Selection].number) - 1] != null)
 		{
-			splashMenu.Enable(currentLevelCollection.startSplash[System.Convert.ToInt16(currentLevelCollection[Selection].number) - 1], ExecFunction);
+			splashMenu.Enable(currentLevelCollection.startSplash[System.Convert.ToInt16(currentLevelCollection[Selection].number) - 1], startLevel);
 		}
-		else ExecFunction();
+		else startLevel();
 	}
 	
 	void OnBack (GameObject obj) {
@@ -326,9 +322,8 @@ public class LevelSelectMenu : MonoBehaviour {
 		downPressed = state;
 	}
 	
-	public void OnFocus (LevelSelectMenuItem obj) {
-		int selection = items.IndexOf(obj);
-		Selection = selection;
+	public void OnFocus (LevelSelectMenuItem item) {
+		Selection = items.IndexOf(item);
 	}
 	
 	public void Forward () {

@@ -43,7 +43,7 @@ public class LevelSelectMenuItem : MonoBehaviour {
 		
 		// Reads the dlc flag set by the menu before Init; both states use the same sprite for DLC
 		// items.
-		if(dlc == true) {
+		if(dlc) {
 			focusedMainButtonSprite = "halfcircle_dlc";
 			unfocusedMainButtonSprite = "halfcircle_dlc";
 		}

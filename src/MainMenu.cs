@@ -31,7 +31,7 @@ public class MainMenu : RotatingMenu {
 	
 	private bool started;
 	private bool rotating;
-	private bool firstTime;
+	private bool selectedBefore;
 	private bool inputEnabled;
 	private float inputDelay;
 	private int languageCounter = 1;
@@ -80,10 +80,9 @@ public class MainMenu : RotatingMenu {
 		labels.Add(itemObj, "Music");
 		handlers.Add(itemObj, OnMusic);
 		
-		string langOutName = string.Empty;
-		langOutName += thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(Key.Language)).ToString();
+		string languageLabel = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(Key.Language)).ToString();
 		itemObj = AddItemButton(string.Empty, normalItemSprite, OnItemClick, languageIconSprite);
-		labels.Add(itemObj, langOutName);
+		labels.Add(itemObj, languageLabel);
 		handlers.Add(itemObj, OnLanguage);
 		
 		
@@ -93,11 +92,11 @@ public class MainMenu : RotatingMenu {
 		
 		itemObj = AddItemButton(string.Empty, normalItemSprite, OnItemClick, playServiceIcon);
 		labels.Add(itemObj, "Achievements");
-		handlers.Add(itemObj, onAchievements);
+		handlers.Add(itemObj, OnAchievements);
 		
 		itemObj = AddItemButton(string.Empty, normalItemSprite, OnItemClick, leaderboardsIcon);
 		labels.Add(itemObj, "Leaderboards");
-		handlers.Add(itemObj, onLeaderboards);
+		handlers.Add(itemObj, OnLeaderboards);
 		
 		if (controlsSplash != null) {
 			itemObj = AddItemButton(string.Empty, normalItemSprite, OnItemClick, controlsIconSprite);
@@ -142,38 +141,38 @@ public class MainMenu : RotatingMenu {
 		if(Selection == index)
 		rotating = false;
 		
-		int idn;
-		int idnp;
-		int idp;
-		int idpn;
+		int next;
+		int afterNext;
+		int previous;
+		int beforePrevious;
 		
-			// idn/idp are the neighbours one step away and idnp/idpn two steps away, wrapping
-			// round; with 6 items and Selection 0, idp = 5 and idpn = 4.
-			idn = Selection + 1;
+			// next/previous are the neighbours one step away and afterNext/beforePrevious two steps
+			// away, wrapping round; with 6 items and Selection 0, previous = 5 and beforePrevious = 4.
+			next = Selection + 1;
 			if(Selection + 1 > (itemButtons.Count - 1)) {
-				idn = 0;
+				next = 0;
 			}
 	
-			idp = Selection - 1;
+			previous = Selection - 1;
 			if(Selection - 1 < 0) {
-				idp = itemButtons.Count - 1;
+				previous = itemButtons.Count - 1;
 			}
 			
-			idnp = idn + 1;
-			if(idn + 1 > (itemButtons.Count - 1)) {
-				idnp = 0;
+			afterNext = next + 1;
+			if(next + 1 > (itemButtons.Count - 1)) {
+				afterNext = 0;
 			}
 			
-			idpn = idp - 1;
-			if(idp - 1 < 0) {
-				idpn = itemButtons.Count - 1;
+			beforePrevious = previous - 1;
+			if(previous - 1 < 0) {
+				beforePrevious = itemButtons.Count - 1;
 			}
 		
-			if((idn == index) || (index == idp)) {
+			if((next == index) || (index == previous)) {
 				if (SFXManager.Instance != null && rotating) SFXManager.Instance.PlayOneTime("Rotate");
 			}
 			
-			if((idnp == index) || (index == idpn)) {
+			if((afterNext == index) || (index == beforePrevious)) {
 				if (SFXManager.Instance != null && rotating) SFXManager.Instance.PlayOneTime("Rotate");
 			}
 				
@@ -202,7 +201,7 @@ public class MainMenu : RotatingMenu {
         }
 		SmartLocalization.LanguageManager.Instance.ChangeLanguage(tempLanguageCode);
         
-		string mainButtonOutName = string.Empty;
+		string mainButtonOutName;
 		if (Selection == 4) {
 			mainButtonOutName = "Achievements";
 		}else if(Selection == 5){
@@ -213,13 +212,13 @@ public class MainMenu : RotatingMenu {
 		
 		mainButtonLabel.text = mainButtonOutName;
 		
-		// Reselecting the already selected item runs its action; firstTime stays false during the
-		// Select(0) from Start so that call does not fire Play.
-		if (firstTime && !rotating) {
+		// Reselecting the already selected item runs its action; selectedBefore stays false during
+		// the Select(0) from Start so that call does not fire Play.
+		if (selectedBefore && !rotating) {
 			OnMainButtonClick(gameObject);
 		}
 		
-		firstTime = true;
+		selectedBefore = true;
 	}
 	
 	string FormatStringKey(string keyWithSpaces){
@@ -239,11 +238,11 @@ public class MainMenu : RotatingMenu {
 		}
 	}
 	
-	public void onAchievements(GameObject objc) {
+	public void OnAchievements(GameObject obj) {
 		GooglePlayGames.PlayGamesPlatform.Instance.ShowAchievementsUI();
 	}
 	
-	public void onLeaderboards(GameObject objc) {
+	public void OnLeaderboards(GameObject obj) {
 		GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI();
 	}
 	
@@ -309,7 +308,6 @@ public class MainMenu : RotatingMenu {
 			
 		UILabel mainButtonLabel = mainButton.GetComponentInChildren<UILabel>();
 		Key key;
-		StringLocalizer strLocalizer = new StringLocalizer();
 		string tempLanguageCode = thisLanguageManager.CurrentlyLoadedCulture.languageCode;
         SmartLocalization.LanguageManager.Instance.ChangeLanguage("en");
         mainButtonLabel.text = labels[itemButtons[Selection]];
@@ -319,25 +317,23 @@ public class MainMenu : RotatingMenu {
         	key = (Key)System.Enum.Parse (typeof (Key), FormatStringKey(mainButtonLabel.text));
         }
 		SmartLocalization.LanguageManager.Instance.ChangeLanguage(tempLanguageCode);
-        string mainButtonOutName = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(key));
-		mainButtonLabel.text = mainButtonOutName;
+        mainButtonLabel.text = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(key));
 	}
 	
-	void OnLanguageChanged(SmartLocalization.LanguageManager thisLanguageManager)
+	void OnLanguageChanged(SmartLocalization.LanguageManager languageManager)
     {
         UILabel itemLabel = mainButton.GetComponentInChildren<UILabel>();
-		string tempLanguageCode = thisLanguageManager.CurrentlyLoadedCulture.languageCode;
-		string langthing = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(Key.Language));
+		string languageText = languageManager.GetTextValue(KeyParser.GetInstance().GetKey(Key.Language));
 		
 		if (itemLabel != null) {
 			// The main label always shows the Language text after a change, whichever item is
 			// selected.
-			itemLabel.text = langthing;
+			itemLabel.text = languageText;
 			return;
 		} else {
 			itemLabel = mainButton.GetComponentInChildren<UILabel>();
-			langthing = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(Key.Language));
-			itemLabel.text = langthing;
+			languageText = languageManager.GetTextValue(KeyParser.GetInstance().GetKey(Key.Language));
+			itemLabel.text = languageText;
 			
 		}
     }
@@ -353,16 +349,16 @@ public class MainMenu : RotatingMenu {
 	void OnControls (GameObject obj) {
 		NGUITools.SetActive(gameObject, false);
 		
-		System.Action ExecFunction = () => {
+		System.Action openControlsMenu = () => {
 			NGUITools.SetActive(controlsMenu.gameObject, true);
 		};
 		// Each controller type opens its own localized splash; the controls menu opens when the
 		// splash finishes.
 		if(ControllerType.Instance.controllerType == Instance.ControllerType.Touch){
-			splashMenu.Enable(thisLanguageManager.GetTexture("Localization.ControlsSplashTouch"), ExecFunction);
+			splashMenu.Enable(thisLanguageManager.GetTexture("Localization.ControlsSplashTouch"), openControlsMenu);
 		}
 		if(ControllerType.Instance.controllerType == Instance.ControllerType.NoTouch){
-			splashMenu.Enable(thisLanguageManager.GetTexture("Localization.ControlsSplashNoTouch"), ExecFunction);
+			splashMenu.Enable(thisLanguageManager.GetTexture("Localization.ControlsSplashNoTouch"), openControlsMenu);
 		}
 	}
 	

@@ -67,7 +67,7 @@ public class ControlsSelectionMenu : MonoBehaviour
         itemButtons = new List<GameObject>(amount);
         for (int i = 0; i < amount; i++)
         {
-            var button = (GameObject)Instantiate(itemButton.gameObject);
+            var button = Instantiate(itemButton);
             button.transform.parent = itemButton.transform.parent;
             button.transform.localPosition = itemButton.transform.localPosition;
             button.transform.localScale = itemButton.transform.localScale;

@@ -99,7 +99,7 @@ public class InGamePauzedMenu : RotatingMenu
     /// </summary>
     public void Enable()
     {
-        NGUITools.SetActive(base.gameObject, true);
+        NGUITools.SetActive(gameObject, true);
 
         LevelManager levelManager = LevelManager.Instance;
         levelManager.IsLevelPauzed = true;
@@ -158,7 +158,7 @@ public class InGamePauzedMenu : RotatingMenu
             backgroundCamera.enabled = true;
         }
 
-        NGUITools.SetActive(base.gameObject, false);
+        NGUITools.SetActive(gameObject, false);
     }
 
     //Only for itembuttons
@@ -172,7 +172,7 @@ public class InGamePauzedMenu : RotatingMenu
             rotating = false;
         }
 
-        if ((SFXManager.Instance != null) && rotating == true)
+        if (SFXManager.Instance != null && rotating)
             SFXManager.Instance.PlayOneTime("Rotate");
 
         // Update selection button background
@@ -197,7 +197,7 @@ public class InGamePauzedMenu : RotatingMenu
 
         // Update wheel text
 
-        mainButton.GetComponentInChildren<UILabel>().text = thisLanguageManager.GetTextValue((KeyParser.GetInstance()).GetKey(GetCorrectKey(labels[Selection])));
+        mainButton.GetComponentInChildren<UILabel>().text = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(GetCorrectKey(labels[Selection])));
     }
 
     /// <summary>
@@ -207,9 +207,9 @@ public class InGamePauzedMenu : RotatingMenu
     private Key GetCorrectKey(string text)
     {
         text = FormatStringKey(text);
-        foreach (string name in Enum.GetNames(typeof(Key)))
+        foreach (string keyName in Enum.GetNames(typeof(Key)))
         {
-            if (text == name.ToString())
+            if (text == keyName)
             {
                 return (Key)Enum.Parse(typeof(Key), text);
             }
@@ -231,7 +231,7 @@ public class InGamePauzedMenu : RotatingMenu
         }
         else
         {
-            OnMainButtonClick(base.gameObject);
+            OnMainButtonClick(gameObject);
         }
     }
 
@@ -285,7 +285,7 @@ public class InGamePauzedMenu : RotatingMenu
         print("hier gaat iets mis");
         backgroundCamera.enabled = true;
 
-        if ((SFXManager.Instance != null))
+        if (SFXManager.Instance != null)
             SFXManager.Instance.PlayOneTime("Confirm");
 
         // When LoadNextLevel returns false there is no next level, so the level select screen
@@ -304,7 +304,7 @@ public class InGamePauzedMenu : RotatingMenu
 
     private void OnRestart(GameObject obj)
     {
-        if ((SFXManager.Instance != null))
+        if (SFXManager.Instance != null)
             SFXManager.Instance.PlayOneTime("Pause");
 
         // Reloads the current level before unpausing so play resumes on the fresh copy.
@@ -316,7 +316,7 @@ public class InGamePauzedMenu : RotatingMenu
     private void OnLevels(GameObject obj)
     {
 
-        if ((SFXManager.Instance != null))
+        if (SFXManager.Instance != null)
             SFXManager.Instance.PlayOneTime("Cancel");
 
 
@@ -350,17 +350,17 @@ public class InGamePauzedMenu : RotatingMenu
 
     private void OnConfirm()
     {
-        OnMainButtonClick(base.gameObject);
+        OnMainButtonClick(gameObject);
     }
 
     private void OnCancel()
     {
-        OnResume(base.gameObject);
+        OnResume(gameObject);
     }
 
     private void OnStart()
     {
-        OnResume(base.gameObject);
+        OnResume(gameObject);
     }
 
     private void Play()

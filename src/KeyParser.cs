@@ -38,7 +38,7 @@ public class KeyParser : MonoBehaviour
 		{
 			instance = this;
 		}
-		else if(instance != null)
+		else
 		{
 			Debug.LogError("It looks like there are two KeyParser in this scene. This should not happen!");
 			Debug.Log("Destroying Gameobject. There can only be 1 instance of KeyParser at a time!");
@@ -54,7 +54,7 @@ public class KeyParser : MonoBehaviour
 		LoadLanguage ();
 	}
 	
-	void OnLanguageChanged (LanguageManager thisLanguageManager)
+	void OnLanguageChanged (LanguageManager languageManager)
 	{
 		
 	}
@@ -80,9 +80,7 @@ public class KeyParser : MonoBehaviour
 	/// </summary>
 	public string GetKey (Key key)
 	{
-		string keystring = "Localization.";
-		keystring += key.ToString ();
-		return keystring;
+		return "Localization." + key.ToString ();
 	}
 	
 	void SaveLanguage ()
@@ -94,9 +92,8 @@ public class KeyParser : MonoBehaviour
 	void LoadLanguage ()
 	{
 		
-		// GetString with a default does not return null here, so only the code comparison decides;
 		// English is loaded first, then the stored language.
-		if (PlayerPrefs.GetString ("Language", "en")!=null&&thisLanguageManager.CurrentlyLoadedCulture.languageCode != PlayerPrefs.GetString ("Language", "en")) {
+		if (thisLanguageManager.CurrentlyLoadedCulture.languageCode != PlayerPrefs.GetString ("Language", "en")) {
 			LanguageManager.Instance.ChangeLanguage ("en");
 			SmartLocalization.LanguageManager.Instance.ChangeLanguage (PlayerPrefs.GetString ("Language", "en"));
 		}

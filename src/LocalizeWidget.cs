@@ -2,15 +2,15 @@ using UnityEngine;
 using SmartLocalization;
 using System.Text.RegularExpressions;
 
-//To localize any Widget and make UILabel visible in Editor
+//To localize a UILabel widget and make UILabel visible in Editor
 [RequireComponent(typeof(UIWidget))]
 public class LocalizeWidget : MonoBehaviour
 {
     //Change the String value from the inspector
     public Key stringKey;
 
-    private UILabel label;						//Any widget
-    private string tempLabel;						//temporary string to easy add spaces
+    private UILabel label;						//The widget as a UILabel
+    private string tempLabel;						//the label text with its spaces removed, to match a Key name
 
     private SmartLocalization.LanguageManager thisLanguageManager;
     private string originalText;
@@ -74,7 +74,7 @@ public class LocalizeWidget : MonoBehaviour
         }
         else
         {
-            originalText = label.text;	//Finally save the original text in it's initial language (important for matching the string keys & should not change , since the ALL_CAPS string facilitates retrieval from the dictionary)
+            originalText = label.text;	//Finally save the original text in its initial language
         }
     }
 
@@ -85,7 +85,7 @@ public class LocalizeWidget : MonoBehaviour
         {
             thisLanguageManager = SmartLocalization.LanguageManager.Instance;
         }
-        string language = thisLanguageManager.CurrentlyLoadedCulture.languageCode.ToString();
+        string language = thisLanguageManager.CurrentlyLoadedCulture.languageCode;
 
         if (stringKey == Key.DoNotTranslate)
         {
@@ -101,13 +101,13 @@ public class LocalizeWidget : MonoBehaviour
         tempLabel = FormatStringKey(label.text);
 
         string[] enumNames = System.Enum.GetNames(typeof(Key));
-        foreach (string name in enumNames)
+        foreach (string keyName in enumNames)
         {
-            // Exact, case-sensitive match. For example, "Main Menu" becomes "MainMenu", which must
+            // Exact, case-sensitive match. For example, "Best Time" becomes "BestTime", which must
             // equal a Key name.
-            if (tempLabel == name.ToString())
-            {							//Parses the string from the translate script (e.g. WorldMenu) 
-                stringKey = (Key)System.Enum.Parse(typeof(Key), FormatStringKey(label.text)); //Translates strings from all_caps (with underscore) to a case_sensitive spaces version with Spaces for better readability, then to enum key for SmartLocalization's string getting
+            if (tempLabel == keyName)
+            {							//Parses the label text (e.g. Best Time) 
+                stringKey = (Key)System.Enum.Parse(typeof(Key), FormatStringKey(label.text)); //The label text with its spaces removed, as a Key for SmartLocalization's string getting
                 LanguageManager.Instance.ChangeLanguage(language);				//change back to original language
                 if (this.enabled)													//only run the following code on an active game object
                 {
@@ -152,7 +152,7 @@ public class LocalizeWidget : MonoBehaviour
     {
         FindLabel();							//Find Label
         oldString = label.text;					//Store initial value
-        GetCorrectKey();						//Start 
+        GetCorrectKey();
     }
 
     void FixedUpdate()
@@ -184,7 +184,7 @@ public class LocalizeWidget : MonoBehaviour
         }
     }
 
-    void OnLanguageChanged(LanguageManager thisLanguageManager)
+    void OnLanguageChanged(LanguageManager languageManager)
     {
         // label is null until FindLabel has run, so events arriving earlier are ignored.
         if (label != null && this.enabled)

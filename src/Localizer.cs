@@ -40,10 +40,10 @@ public class Localizer : MonoBehaviour
         }
     }
 	
-    void OnLanguageChanged (LanguageManager thisLanguageManager)
+    void OnLanguageChanged (LanguageManager languageManager)
     {
         if (tMesh != null) {
-            tMesh.text = thisLanguageManager.GetTextValue (KeyParser.GetInstance ().GetKey (stringKey));
+            tMesh.text = languageManager.GetTextValue (KeyParser.GetInstance ().GetKey (stringKey));
         }
     }
 }

@@ -97,7 +97,7 @@ public class StringLocalizer : MonoBehaviour
         
     }
 
-    void OnLanguageChanged(LanguageManager thisLanguageManager)
+    void OnLanguageChanged(LanguageManager languageManager)
     {
 
         //We have to check if we need to switch enumkey, since it sets with out spaces
@@ -106,7 +106,7 @@ public class StringLocalizer : MonoBehaviour
         // Nothing is refreshed until TranslateString has given this component a text.
         if(text != null)
         {
-            text = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(stringKey));
+            text = languageManager.GetTextValue(KeyParser.GetInstance().GetKey(stringKey));
         }
         
     }
@@ -127,9 +127,9 @@ public class StringLocalizer : MonoBehaviour
         text = FormatStringKey(text);
 
         var keys = Enum.GetNames(typeof(Key));
-        foreach (var s in keys)
+        foreach (var keyName in keys)
         {
-            if (text.ToString() == s.ToString())
+            if (text == keyName)
             {
                 // The match is case sensitive, so "besttime" would not match "BestTime".
                 stringKey = (Key)Enum.Parse(typeof(Key), text);
@@ -142,7 +142,7 @@ public class StringLocalizer : MonoBehaviour
     //Remove spaces in between words
     string FormatStringKey(string keyWithSpaces)
     {
-        return Regex.Replace(keyWithSpaces, @"\s+", String.Empty);;
+        return Regex.Replace(keyWithSpaces, @"\s+", String.Empty);
     }
 
 }

@@ -42,7 +42,7 @@ public class InGameButtons : MonoBehaviour
 
         UIEventListener.Get(this.restartButton.gameObject).onClick = OnRestart;
 
-        LevelManager.Instance.Completed += new Action(OnCompleted);
+        LevelManager.Instance.Completed += OnCompleted;
 	}
 
     void Update()
@@ -156,7 +156,7 @@ public class InGameButtons : MonoBehaviour
     {
         NGUITools.SetActive(gameObject, true);
         
-        // With no controller type, only this object is active and its children stay hidden.
+        // Without touch, only this object is active and its children stay hidden.
         if (!touch)
             NGUITools.SetActiveChildren(gameObject, false);
 
@@ -170,8 +170,8 @@ public class InGameButtons : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets only LevelManager's flag; the local paused field and the input object are left
-    /// unchanged.
+    /// Sets only LevelManager's flag and leaves the local paused field unchanged; the completed
+    /// menu switches the input object off.
     /// </summary>
     private void OnCompleted()
     {

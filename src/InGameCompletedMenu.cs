@@ -47,7 +47,7 @@ public class InGameCompletedMenu : RotatingMenu
 	Dictionary<GameObject, string> labels;
 	bool rotating;
 	Vector3 awardSpriteScale;
-    const float delay = 0.01f;
+    const float hiddenAlpha = 0.01f;
 
 	public AudioClip preferredMusicTrack;
 
@@ -92,7 +92,7 @@ public class InGameCompletedMenu : RotatingMenu
             // by the frame time on each frame.
             background.color = new Color(background.color.r, background.color.g, background.color.b, background.color.a - Time.deltaTime);
             // The button is hidden just before alpha reaches zero.
-            if (background.color.a <= delay)
+            if (background.color.a <= hiddenAlpha)
             {
                 scoregroundButton.SetActive(false);
                 fade = false;
@@ -126,16 +126,16 @@ public class InGameCompletedMenu : RotatingMenu
         else
             titleLabel.text = string.Format(titleLabelFormat, manager.CurrentLevel.name);
 
-		goldTimeLabel.text = string.Format(currentTimeLabelFormat, level.timeLimitGold);
-		silverTimeLabel.text = string.Format(currentTimeLabelFormat, level.timeLimitSilver);
-		bronzeTimeLabel.text = string.Format(currentTimeLabelFormat, level.timeLimitBronze);
+		goldTimeLabel.text = string.Format(timeLimitFormat, level.timeLimitGold);
+		silverTimeLabel.text = string.Format(timeLimitFormat, level.timeLimitSilver);
+		bronzeTimeLabel.text = string.Format(timeLimitFormat, level.timeLimitBronze);
 		UpdateBestTime();
         InitScoreground();
 	}
 
     string FormatStringKey(string keyWithSpaces)
     {
-        return Regex.Replace(keyWithSpaces, @"\s+", string.Empty); ;
+        return Regex.Replace(keyWithSpaces, @"\s+", string.Empty);
     }
 
 	void UpdateBestTime()
@@ -239,9 +239,9 @@ public class InGameCompletedMenu : RotatingMenu
 	{
 		text = FormatStringKey(text);
 		var keys = System.Enum.GetNames(typeof(Key));
-		foreach (var s in keys)
+		foreach (var keyName in keys)
 		{
-			if (text == s.ToString())
+			if (text == keyName)
 			{
 				return (Key)System.Enum.Parse(typeof(Key), text);
 			}
@@ -257,7 +257,7 @@ public class InGameCompletedMenu : RotatingMenu
 		if (Selection == index)
 			rotating = false;
 
-		if(SFXManager.Instance != null && rotating ==true)
+		if(SFXManager.Instance != null && rotating)
 		{
 			SFXManager.Instance.PlayOneTime("Rotate");
 		}
@@ -266,8 +266,6 @@ public class InGameCompletedMenu : RotatingMenu
 		itemButtons[Selection].transform.Find("Background").GetComponentInChildren<UISprite>().spriteName = itemBackgroundSprite;
 		Selection = index;
 		itemButtons[Selection].transform.Find("Background").GetComponentInChildren<UISprite>().spriteName = itemBackgroundActiveSprite;
-		// This value is overwritten on the next line by the translated label.
-		mainButton.GetComponentInChildren<UILabel>().text = labels[itemButtons[Selection]];
 		mainButton.GetComponentInChildren<UILabel>().text = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(GetCorrectKey(labels[itemButtons[Selection]])));
 	}
 
@@ -448,7 +446,7 @@ public class InGameCompletedMenu : RotatingMenu
 			NGUITools.SetActive(scoregroundButton, true);
 			ResetScoregroundButton();
 		}
-		else if(!LevelManager.Instance.CurrentLevel.name.Equals("Obstacle Course"))
+		else
 		{
 			scoregroundButton.SetActive(false);
 			NGUITools.SetActive(scoregroundButton, false);
@@ -458,7 +456,7 @@ public class InGameCompletedMenu : RotatingMenu
 
     void ResetScoregroundButton()
     {
-       scoregroundButton.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+       scoregroundButton.transform.localScale = Vector3.one;
        // Puts the button back at its fixed place and size after an earlier fade.
        scoregroundButton.transform.localPosition = new Vector3(210.3f, -168.8f, 0.0f);
     }

@@ -111,13 +111,13 @@ public class LevelCollection : MonoBehaviour
     /// </summary>
     public int LevelsPlayed {
         get {
-            int completed = 0;
+            int playedAndCompleted = 0;
             for (int i = 0; i < levels.Count; ++i) {
                 if (levels [i].Played && levels [i].Completed) {
-                    completed++;
+                    playedAndCompleted++;
                 }
             }
-            return completed;
+            return playedAndCompleted;
         }
     }
 

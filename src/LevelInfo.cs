@@ -8,7 +8,7 @@ using System;
 [Serializable]
 public class LevelInfo
 {
-    private const string key = "level-{0}-completed";
+    private const string completedKey = "level-{0}-completed";
     private const string playedKey = "level-{0}-player";
     private const string awardKey = "level-{0}-award";
     private const string bestTimeKey = "level-{0}-besttime";
@@ -39,10 +39,10 @@ public class LevelInfo
     
     public bool Completed {
         get {
-            return SecurePlayerPrefs.GetInt (string.Format (key, name), 0) == 1;
+            return SecurePlayerPrefs.GetInt (string.Format (completedKey, name), 0) == 1;
         }
         set {
-            SecurePlayerPrefs.SetInt (string.Format (key, name), value ? 1 : 0);
+            SecurePlayerPrefs.SetInt (string.Format (completedKey, name), value ? 1 : 0);
         }
     }
     

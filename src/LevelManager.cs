@@ -70,7 +70,7 @@ public class LevelManager : MonoBehaviour
 
         if (SystemInfo.graphicsDeviceVendor.Contains("NVIDIA"))
         {
-            MonoBehaviour.print("nvidiaDevice");
+            print("nvidiaDevice");
             nvidiaDevice = true;
         }
         //Converts the ContentPacks to Dictionary
@@ -128,10 +128,10 @@ public class LevelManager : MonoBehaviour
     {
         UnloadLevel();
         currentLevel = levelinfo;
-        //: Trying to load the level straight from the prefab reference
+        // Trying to load the level straight from the prefab reference
         if (levelinfo.prefab != null)
         {
-            currentLevelRoot = (GameObject)(GameObject.Instantiate(levelinfo.prefab));
+            currentLevelRoot = GameObject.Instantiate(levelinfo.prefab);
             SetShader();
             var audioListener = currentLevelRoot.GetComponentInChildren<AudioListener>();
             // Any AudioListener inside the level prefab is removed.
@@ -198,7 +198,7 @@ public class LevelManager : MonoBehaviour
         {
             // Destroy is deferred to the end of the frame, and currentLevelRoot keeps pointing at
             // the old object until it is reassigned.
-            GameObject.Destroy(currentLevelRoot.gameObject);
+            GameObject.Destroy(currentLevelRoot);
         }
     }
 
@@ -237,8 +237,8 @@ public class LevelManager : MonoBehaviour
 
                 if (levelInfo.prefab == null)
                 {
-                    String levelLocation = String.Format("Level {0} '{1}' in LevelCollection '{2}' is missing a prefab!!!", levelInfo.number, levelInfo.name, levelCollection.name);
-                    Debug.LogError(levelLocation, levelCollection.gameObject);
+                    String message = String.Format("Level {0} '{1}' in LevelCollection '{2}' is missing a prefab!!!", levelInfo.number, levelInfo.name, levelCollection.name);
+                    Debug.LogError(message, levelCollection.gameObject);
                 }
             }
         }
@@ -291,16 +291,16 @@ public class LevelManager : MonoBehaviour
                 Debug.Log("Startsplash == null");
                 loadLevelAction();
             }
-            else if (collection.startSplash.Length <= Convert.ToInt16(collection[collection.IndexOf(nextLevel)].number) - 1)
+            else if (collection.startSplash.Length <= Convert.ToInt16(nextLevel.number) - 1)
             {
                 Debug.Log("levels.startSplash.Length < (Convert.ToInt16(levels[levels.IndexOf (nextLevel)].number)-1)");
                 loadLevelAction();
             }
-            else if (collection.startSplash[Convert.ToInt16(collection[collection.IndexOf(nextLevel)].number) - 1] != null)
+            else if (collection.startSplash[Convert.ToInt16(nextLevel.number) - 1] != null)
             {
                 Debug.Log("levels.startSplash[(Convert.ToInt16(levels[levels.IndexOf (nextLevel)].number) -1)] != null");
                 // The level is loaded only when the splash menu invokes the callback.
-                splashMenu.Enable(collection.startSplash[Convert.ToInt16(collection[collection.IndexOf(nextLevel)].number) - 1], loadLevelAction);
+                splashMenu.Enable(collection.startSplash[Convert.ToInt16(nextLevel.number) - 1], loadLevelAction);
             }
             else
             {
@@ -340,7 +340,7 @@ public class LevelManager : MonoBehaviour
     /*
      * IMPORTANT FUNCTION
      * 
-     * This function will be provided with a callback with 
+     * Raises Completed and calls onLevelCompletedCallback with 
      * the levelInfo of the last level you just finished.
      * Use this to pass the result to your webservice!
      */
@@ -368,7 +368,7 @@ public class LevelManager : MonoBehaviour
         {
             b.Pauze();
         }
-        //* Stop the timer to...
+        // Stop the timer
         LevelTimer.Instance.Stop();
         // Notify scripts 
         Instance.currentLevelRoot.BroadcastMessage("Pauze");
@@ -394,7 +394,7 @@ public class LevelManager : MonoBehaviour
         // currentLevel is left as it was, and SetShader is not applied to this level.
         if (testControlsLevel != null)
         {
-            currentLevelRoot = (GameObject)(GameObject.Instantiate(testControlsLevel));
+            currentLevelRoot = GameObject.Instantiate(testControlsLevel);
             var audioListener = currentLevelRoot.GetComponentInChildren<AudioListener>();
             if (audioListener != null)
                 Destroy(audioListener);
@@ -439,9 +439,9 @@ public class LevelManager : MonoBehaviour
     /// <param name="locked">The locked state for all content packs (locked = locked(true)/unlocked(false))</param>
     public void SetAllContentPackLockStates(Boolean locked)
     {
-        foreach (ContentPack val in contentPacks.Values)
+        foreach (ContentPack pack in contentPacks.Values)
         {
-            val.IsLocked = locked;
+            pack.IsLocked = locked;
         }
     }
 
@@ -450,9 +450,9 @@ public class LevelManager : MonoBehaviour
     /// </summary>
     public void ResetAllContentPackLockStates()
     {
-        foreach (ContentPack val in contentPacks.Values)
+        foreach (ContentPack pack in contentPacks.Values)
         {
-            val.ResetLockStateToDefault();
+            pack.ResetLockStateToDefault();
         }
     }
 
@@ -470,17 +470,17 @@ public class LevelManager : MonoBehaviour
         SetAllContentPackLockStates(false);
     }
 
-    //Sends the current level via iO.Social.
-    private void TryUploadTimeToLeaderboards(LevelInfo currentLevel)
+    //Sends the level's best time via iO.Social and to the gp leaderboard.
+    private void TryUploadTimeToLeaderboards(LevelInfo level)
     {
-        if (currentLevel.hasLeaderboards)
+        if (level.hasLeaderboards)
         {
             //Get the correct leaderboardId
-            string leaderboardId = String.Format("iO.level{0}", currentLevel.number);
+            string leaderboardId = String.Format("iO.level{0}", level.number);
             //Send the score
-            iO.Social.SubmitLeaderboardScore((long)(currentLevel.BestTime * 100), leaderboardId);
+            iO.Social.SubmitLeaderboardScore((long)(level.BestTime * 100), leaderboardId);
             //publish for gp leaderboard
-            GooglePlayMaster.PostTimeToLeaderboard(Convert.ToInt16(currentLevel.number), (long)Mathf.Round(currentLevel.BestTime * 1000));
+            GooglePlayMaster.PostTimeToLeaderboard(Convert.ToInt16(level.number), (long)Mathf.Round(level.BestTime * 1000));
 
         }
 
@@ -490,21 +490,21 @@ public class LevelManager : MonoBehaviour
     {
         // Searches the whole scene, not just the level root, and finds active objects only. Each
         // tagged object needs a renderer.
-        GameObject[] objectArray = GameObject.FindGameObjectsWithTag("line");
-        Material shaderMat;
+        GameObject[] lineObjects = GameObject.FindGameObjectsWithTag("line");
+        Material lineMaterial;
 
         if (nvidiaDevice)
         {
-            shaderMat = FancyShader;
+            lineMaterial = FancyShader;
         }
         else
         {
-            shaderMat = noFancyShader;
+            lineMaterial = noFancyShader;
         }
 
-        foreach (GameObject gobj in objectArray)
+        foreach (GameObject lineObject in lineObjects)
         {
-            gobj.renderer.material = shaderMat;
+            lineObject.renderer.material = lineMaterial;
         }
     }
 

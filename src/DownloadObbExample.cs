@@ -10,7 +10,7 @@ public class DownloadObbExample : MonoBehaviour {
 
 	public Texture2D buttonIMG;
 
-	private bool downloadStarted = false;
+	private bool sceneLoadStarted = false;
 
 	private bool alreadyLogged = false;
 
@@ -87,17 +87,17 @@ public class DownloadObbExample : MonoBehaviour {
 	
 	protected IEnumerator loadLevel()
 	{
-		string mainPath = null;
+		string fetchedMainPath = null;
 		// Polls every half second until the main OBB appears.
-		while (mainPath == null) 
+		while (fetchedMainPath == null) 
 		{
 			yield return new WaitForSeconds(0.5f);
-			mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
+			fetchedMainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
 		}
 		// Taps and key presses can start several copies; only the first loads the scene.
-		if (downloadStarted == false)
+		if (sceneLoadStarted == false)
 		{
-			downloadStarted = true;
+			sceneLoadStarted = true;
 			Application.LoadLevel(Application.loadedLevel + 1);
 		}
 	}

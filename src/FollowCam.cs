@@ -28,7 +28,7 @@ public class FollowCam : MonoBehaviour
 	{
 		float time=0;
 		// Idling ends after idleDuration or at the player's first move, whichever comes first.
-		while ( time < idleDuration && player.GetComponent< Player >().firstMoveDone == false) {
+		while ( time < idleDuration && player.firstMoveDone == false) {
 			yield return null;
 			time += Time.deltaTime;
 		}

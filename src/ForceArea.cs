@@ -53,8 +53,8 @@ public class ForceArea : MonoBehaviour
 					ParticleEmitter emitter = t.particleEmitter;
 					// This multiplies the authored values once, by width and density. A width of
 					// 10 with density 0.2 doubles emission.
-					emitter.minEmission = transform.localScale.x * density * t.particleEmitter.minEmission;
-					emitter.maxEmission = transform.localScale.x * density * t.particleEmitter.maxEmission;
+					emitter.minEmission = transform.localScale.x * density * emitter.minEmission;
+					emitter.maxEmission = transform.localScale.x * density * emitter.maxEmission;
 					
 					initialMinSize[i] = emitter.minSize;
 					initialMaxSize[i] = emitter.maxSize;
@@ -148,17 +148,16 @@ public class ForceArea : MonoBehaviour
 	
 	void UpdateParticleSystemScale( float scale )
 	{
-		float scaleFactor = scaleCurve.Evaluate( player.Scale );
+		float curveScale = scaleCurve.Evaluate( scale );
 		
 		int i = 0;
 		foreach ( Transform t in forceParticleSystems )
 		{
 			if ( t.particleEmitter != null ) {
 				ParticleEmitter emitter = t.particleEmitter;
-				// The local curve value shadows the field. A curve value of 0.5 with the field at
-				// 2 gives three times the initial size.
-				emitter.minSize = initialMinSize[i] * (1 + scaleFactor) * this.scaleFactor;
-				emitter.maxSize = initialMaxSize[i] * (1 + scaleFactor) * this.scaleFactor;
+				// A curve value of 0.5 with scaleFactor at 2 gives three times the initial size.
+				emitter.minSize = initialMinSize[i] * (1 + curveScale) * scaleFactor;
+				emitter.maxSize = initialMaxSize[i] * (1 + curveScale) * scaleFactor;
 				i++;
 			}
 		}

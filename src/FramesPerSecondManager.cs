@@ -7,7 +7,7 @@ public class FramesPerSecondManager : MonoBehaviour
 	public bool debugFPS;
 	public Color debugTextColor;
 
-	private float deltaTime = 0.0f;
+	private float smoothedDeltaTime = 0.0f;
 
 	void OnEnable()
 	{
@@ -21,7 +21,7 @@ public class FramesPerSecondManager : MonoBehaviour
 	{
 		// Exponential moving average: each frame moves the estimate 10% toward the latest frame
 		// time, which smooths the readout.
-		deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+		smoothedDeltaTime += (Time.deltaTime - smoothedDeltaTime) * 0.1f;
 	}
 
 	void OnGUI()
@@ -40,8 +40,8 @@ public class FramesPerSecondManager : MonoBehaviour
 			style.fontSize 		 = (h * 2) / 100;
 			style.normal.textColor = debugTextColor;
 
-			float msec = deltaTime * 1000.0f;
-			float fps = 1.0f / deltaTime;
+			float msec = smoothedDeltaTime * 1000.0f;
+			float fps = 1.0f / smoothedDeltaTime;
 			string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
 
 			GUI.Label(rect, text, style);

@@ -33,8 +33,8 @@ public class GamepadInput : MonoBehaviour
 			bool gp_up    = ControllerInputMapper.GetUp();
 			bool gp_down  = ControllerInputMapper.GetDown();
 			
-			bool kb_conf  = ControllerInputMapper.GetConfirmButtonDown();
-			bool kb_cancel= ControllerInputMapper.GetCancelButtonDown();
+			bool gp_confirm = ControllerInputMapper.GetConfirmButtonDown();
+			bool gp_cancel  = ControllerInputMapper.GetCancelButtonDown();
 			
 			// Real time keeps the repeat delay working when timeScale is 0.
 			if (Time.realtimeSinceStartup - lastInput > repeatDelay)
@@ -56,13 +56,13 @@ public class GamepadInput : MonoBehaviour
 			}
 			
 			// Confirm and cancel bypass the repeat delay and do not reset it.
-			if (kb_conf) {
+			if (gp_confirm) {
 				// Invoke looks the method up by this string, so the constant must match the method
 				// name.
 				Invoke(confirmButton, 0);
 			}
 			
-			if (kb_cancel) {
+			if (gp_cancel) {
 				Invoke(cancelButton, 0);
 			}
 				

@@ -12,9 +12,9 @@ public class LoadingBar : MonoBehaviour
     public float delay = 1.0f;//seconds to delay the loading (so we can see the animation)
     public float rotationSpeed = 60;
 
-    private AsyncOperation async; //used to hold the level data/hold the referenced level, allows us to access/activate it
+    private AsyncOperation loadOperation; //used to hold the level data/hold the referenced level, allows us to access/activate it
     private bool canActivate;//level activate? yes/no
-    private bool done; //did we start loading our level ?yes/no
+    private bool activated; //did we activate our level ?yes/no
 
     void Start()
     {
@@ -31,18 +31,18 @@ public class LoadingBar : MonoBehaviour
     IEnumerator Load()
     {
         Debug.Log("Load Called");
-        async = Application.LoadLevelAdditiveAsync(Application.loadedLevel + 1); //loads next level
+        loadOperation = Application.LoadLevelAdditiveAsync(Application.loadedLevel + 1); //loads next level
         // While activation is held back, Unity keeps progress at 0.9 and never reaches 1.
-        async.allowSceneActivation = false;//load but dont show it!
-        //you can access loading progress, async.progress, and do other cool stuffs...
+        loadOperation.allowSceneActivation = false;//load but dont show it!
+        //you can access loading progress, loadOperation.progress, and do other cool stuffs...
 
-        yield return async;
+        yield return loadOperation;
     }
 
     public void ActivateScene()
     {
         Debug.Log("Activating Scene..");
-        async.allowSceneActivation = true;//load it now! 
+        loadOperation.allowSceneActivation = true;//load it now! 
 
         Destroy(gameObject);
     }
@@ -50,17 +50,17 @@ public class LoadingBar : MonoBehaviour
     void Update()
     {
         // 0.9 therefore means the data is loaded and only activation is left.
-        if (async != null && async.progress >= 0.9f)
+        if (loadOperation != null && loadOperation.progress >= 0.9f)
         {
             canActivate = true;
         }
 
-        //Activate only when LoadingBar is 100%;
-        if (canActivate && !done)
+        //Activate only when loading has reached 0.9;
+        if (canActivate && !activated)
         {
             ActivateScene();
             canActivate = false;
-            done = true;
+            activated = true;
         }
 
         RotateIcon(rotationSpeed);
@@ -81,7 +81,7 @@ public class LoadingBar : MonoBehaviour
     {
         // Cuts toward zero, for example Truncate(3.14159, 2) gives 3.14 and Truncate(-1.239, 2)
         // gives -1.23.
-        double mult = Mathf.Pow(10.0f, (float)digits);
+        double mult = Mathf.Pow(10.0f, digits);
         double result = System.Math.Truncate(mult * value) / mult;
         return (float)result;
     }

@@ -22,7 +22,7 @@ public class PlayerCollisionHandler : MonoBehaviour {
 	public event CollisionDelegate OnCollisionStayEvent;
 	public event CollisionDelegate OnCollisionExitEvent;
 	
-	private float difference;
+	private float impactSpeed;
     private float volume;
     private float maxVelocity;
 	
@@ -51,12 +51,12 @@ public class PlayerCollisionHandler : MonoBehaviour {
 		
 		// Dot of the two unit vectors is 1 when moving the same way and below 0.5 once the
 		// direction turns past 60 degrees.
-		float a = Vector3.Dot(weightedAverageVelocity.normalized, rigidbody.velocity.normalized);
-		if(a < collisionDirectionThreshold && player.Scale > shakeScaleThreshold) {
+		float directionAlignment = Vector3.Dot(weightedAverageVelocity.normalized, rigidbody.velocity.normalized);
+		if(directionAlignment < collisionDirectionThreshold && player.Scale > shakeScaleThreshold) {
 			// With shakeAmount at zero the computed shake is always zero, whatever the scale or
 			// speed.
-			float ammount = player.Scale * shakeAmount * rigidbody.velocity.magnitude;
-			camshaker.Shake(ammount);
+			float shakeStrength = player.Scale * shakeAmount * rigidbody.velocity.magnitude;
+			camshaker.Shake(shakeStrength);
 		}
 		// Decaying sum: with a constant velocity v this settles at 10v, but only its direction is
 		// used above.
@@ -100,21 +100,18 @@ public class PlayerCollisionHandler : MonoBehaviour {
             // zero.
             contactpoint /= i;
         }
-        // find the direction from the contact point to the state position
+        // find the direction from the ball centre to the contact point
         Vector3 direction = contactpoint - transform.position;
         direction.Normalize();
 			
 		// good enough
-		float velocity = Mathf.Abs( -Vector3.Dot(direction, rigidbody.velocity));
-		
-        return velocity;
+        return Mathf.Abs(Vector3.Dot(direction, rigidbody.velocity));
 	}
   
-    void CollisionSound(Collision opponent) {
-		#pragma warning disable 0618
+    void CollisionSound(Collision collision) {
         // Matching is by exact GameObject name, so renaming a scene object silently stops its
         // sound.
-        switch (opponent.gameObject.name) {
+        switch (collision.gameObject.name) {
         case ballName:
             if (SFXManager.Instance != null)
             {
@@ -122,9 +119,9 @@ public class PlayerCollisionHandler : MonoBehaviour {
             }
             break;
         case lineName:
-            difference = GetCollisionVelocity(opponent);
+            impactSpeed = GetCollisionVelocity(collision);
 						// The impact speed as a part of maxVelocity, clamped to 0..1.
-						volume = Mathf.InverseLerp(0,maxVelocity,difference);
+						volume = Mathf.InverseLerp(0,maxVelocity,impactSpeed);
 						if (SFXManager.Instance != null)
 						{
 		                SFXManager.Instance.PlayOneTime("Bounce", volume, 1.0f);

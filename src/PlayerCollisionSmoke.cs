@@ -27,8 +27,8 @@ public class PlayerCollisionSmoke : MonoBehaviour {
 	private float startLifetime;
 	private Color startColor;
 	
-	private Vector3 acceleration;
-	private Vector3 lastVelocity;
+	private Vector3 angularAcceleration;
+	private Vector3 lastAngularVelocity;
 	public bool braking = false;
 	
 	[HideInInspector]
@@ -77,8 +77,8 @@ public class PlayerCollisionSmoke : MonoBehaviour {
 		Vector3 angularVelocity = playerbody.angularVelocity;
 		// Deltatime read inside FixedUpdate returns the fixed step, so this is change in angular
 		// velocity per physics step.
-		acceleration = (playerbody.angularVelocity - lastVelocity) / Time.deltaTime;
-		lastVelocity = playerbody.angularVelocity;
+		angularAcceleration = (playerbody.angularVelocity - lastAngularVelocity) / Time.deltaTime;
+		lastAngularVelocity = playerbody.angularVelocity;
 
         // Reads the blend weight back from the PlayerBlend material, so it depends on PlayerBlend
         // having written it this frame or earlier.
@@ -91,7 +91,7 @@ public class PlayerCollisionSmoke : MonoBehaviour {
 		
 		// Braking needs a sharp change in spin about z, any key held, and a low blend weight all
 		// at once.
-		if(Mathf.Abs(acceleration.z) >= AccelerationThreshold && Input.anyKey && blendWeight)
+		if(Mathf.Abs(angularAcceleration.z) >= AccelerationThreshold && Input.anyKey && blendWeight)
         {
             // This compares squared angular speed, so 60 means about 7.75 radians per second.
             if (angularVelocity.sqrMagnitude > speedBeforeBraking)
@@ -109,7 +109,6 @@ public class PlayerCollisionSmoke : MonoBehaviour {
 	private void OnCollision(Collision collision) {
 		// Assumes the collision has at least one contact; an empty contacts array throws here.
 		ContactPoint contact = collision.contacts[0];	
-		Vector3 velocity = playerbody.velocity;
 		
 		if(braking) {
 				Vector3 particleVelocity = playerbody.velocity * inheritVelocity;

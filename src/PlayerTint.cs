@@ -13,10 +13,10 @@ public class PlayerTint : MonoBehaviour {
 	public Color to = Color.gray;
 	
 	private void Awake() {
-		string name = input.ToString();
+		string propertyName = input.ToString();
 		// Looks up the Player property whose name matches the enum member, so each used enum name
 		// needs a same-named float property.
-		prop = typeof(Player).GetProperty(name);
+		prop = typeof(Player).GetProperty(propertyName);
 		mat = renderer.material;
 	}
 	

@@ -5,8 +5,6 @@ public class ScoregroundPlugin : MonoBehaviour {
 	public string apiKey;
 	public bool isTime = false;
 	private static bool time = false;
-	public ScoregroundPlugin() {
-	}
 	static string key = null;
 	void Start() {
 		// Copied to statics so the static SubmitScore can read them; the last instance to start
